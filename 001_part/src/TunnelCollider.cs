@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+using UnityScript.Lang;
+
+
+
+[Serializable]
+public class TunnelCollider : MonoBehaviour
+{
+    public Transform target;
+
+    
+    
+    /// <summary>
+    /// Keeps this object at the target's z, leaving x and y unchanged.
+    /// </summary>
+    public virtual void Update()
+    {
+        if ((bool) target)
+        {
+            float position = target.position.z;
+            Vector3 vector = transform.position;
+
+			vector.z = position;
+            transform.position = vector;
+        }
+	}
+
+
+
+
+    public virtual void Main()
+    {
+    }
+}

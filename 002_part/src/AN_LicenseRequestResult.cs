@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public enum AN_LicenseRequestResult { 
+	//Response codes for checkLicense
+	RESULT_LICENSED = 0x0,
+	RESULT_RETRY = 0x1,
+	RESULT_NOT_LICENSED = 0X2,
+	
+	//Possible error codes from check License
+	ERROR_CHECK_IN_PROGRESS = 0x3,
+	ERROR_INVALID_PACKAGE_NAME = 0x4,
+	ERROR_INVALID_PUBLIC_KEY = 0x5,
+	ERROR_MISSING_PERMISSION = 0x6,
+	ERROR_NON_MATCHING_UID = 0x7,
+	ERROR_NOT_MARKET_MANAGED = 0x8,
+	ERROR_UNKNOWN = 0x9 
+}

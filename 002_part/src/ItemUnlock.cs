@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class ItemUnlock : MonoBehaviour {
+	public int id;
+	public int costCoins;
+	public bool statusUnlocked;
+	public bool statusSelected;
+	public GameObject UnlockManager;
+
+	// Use this for initialization
+	void Start () {
+		UnlockManager = GameObject.Find("UnlockManager");	
+	}
+
+	public void HideLock() {
+				
+		if (transform.FindChild("Lock")) {
+				// Destroys the first child, not the one found, so Lock must be child 0.
+				GameObject LockToHide = transform.GetChild (0).gameObject;
+				Destroy (LockToHide);
+
+		}
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
