@@ -271,9 +271,8 @@ public class SpawnManager : MonoBehaviour
     public virtual void SetHighScores()
     {
 
-        // Integer division happens before the cast, so the round has nothing to do: 1234 gives
-        // 123.
-        int currInt = (int) Mathf.Round((float) (currScoreInt / 10));
+        // Points are the score divided by 10, rounded: 1235 gives 124.
+        int currInt = (int) Mathf.Round((float) currScoreInt / 10);
 
         Debug.Log(currInt);
         

@@ -16,7 +16,7 @@ public class TutorialAnm : MonoBehaviour
     public float initialPosY;
 
     /// <summary>
-    /// Places the tutorial hand at y -50 and x ±(85 + DeviceOffset) on the chosen control side,
+    /// Places the tutorial hand at y -50 and x ±(85 + ScreenHeightAdjustment.deviceSize) on the chosen control side,
     /// then remembers that spot.
     /// </summary>
     public virtual void Start()
@@ -31,7 +31,7 @@ public class TutorialAnm : MonoBehaviour
         
         localPosition.y = tempY;
         transform.position = localPosition;
-        tempHeight += MultiPlatForm.DeviceOffset;
+        tempHeight += ScreenHeightAdjustment.deviceSize;
 
 
         if (SpawnManager.controllerLeft == false)

@@ -28,6 +28,7 @@ public class HUDFPS : MonoBehaviour
 			// two fractional digits (f2 format)
 			float fps = accum/frames;
 			string format = string.Format("{0:F2} FPS",fps);
+			fpss.GetComponent<SpriteText>().Text = format;
 
 			timeleft = updateInterval;
 			accum = 0.0F;

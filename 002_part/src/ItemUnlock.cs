@@ -15,8 +15,7 @@ public class ItemUnlock : MonoBehaviour {
 	public void HideLock() {
 				
 		if (transform.FindChild("Lock")) {
-				// Destroys the first child, not the one found, so Lock must be child 0.
-				GameObject LockToHide = transform.GetChild (0).gameObject;
+				GameObject LockToHide = transform.FindChild ("Lock").gameObject;
 				Destroy (LockToHide);
 
 		}

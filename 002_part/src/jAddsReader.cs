@@ -190,6 +190,7 @@ public void SetShowAdds(bool purchased)
                             currentFrame = 0;
                         }
                         frames = 0;
+                        MovieTextureObject.GetComponent<Renderer>().material.mainTexture = images[currentFrame];
                     }
                 }
             }
