@@ -118,6 +118,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type);
 
         public T GetComponentInChildren<T>()
