@@ -100,6 +100,7 @@ public static class Levels
         {
             var item = Obj("Craft" + (i + 1), null, 40 * i, 100);
             Add<ItemUnlock>(item, ("id", i), ("costCoins", 500 * i));
+            Obj("Icon", item);
             Obj("Lock", item);
             return item;
         }).ToArray();

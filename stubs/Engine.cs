@@ -330,6 +330,7 @@ namespace UnityEngine
             address.Host = parts[0];
             address.Port = parts.Length > 1 ? int.Parse(parts[1]) : 80;
             download = client.GetByteArrayAsync(address.Uri);
+            Engine.downloads.Add(download);
         }
 
         public bool isDone => download.IsCompleted;
@@ -543,6 +544,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), queuedKeys = new HashSet<KeyCode>();
         internal static Dictionary<string, string> gui = new Dictionary<string, string>(), queuedGui = new Dictionary<string, string>();
+        internal static List<Task> downloads = new List<Task>();
         internal static string pendingLevel;
         public static bool quit;
 
@@ -571,6 +573,15 @@ namespace UnityEngine
 
         public static void Frame(float seconds = 1 / 60f)
         {
+            // Frames run faster than real time, so downloads in flight finish before the next one.
+            try
+            {
+                Task.WaitAll(downloads.ToArray(), 5000);
+            }
+            catch (AggregateException)
+            {
+            }
+            downloads.RemoveAll(d => d.IsCompleted);
             (keys, queuedKeys) = (queuedKeys, keys);
             (gui, queuedGui) = (queuedGui, gui);
             queuedKeys.Clear();

@@ -16,8 +16,11 @@ public abstract class HostTest : IDisposable
         Program.Setup();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid());
         Environment.SetEnvironmentVariable("WWW_HOST", null);
-        Time.timeScale = 1;
+        (Time.time, Time.timeScale) = (0, 1);
         CountDown.help = true;
+        Engine.quit = false;
+        AndroidInAppPurchaseManager.instance.paysNext = false;
+        (Screen.width, Screen.height, Screen.dpi, SystemInfo.deviceModel) = (800, 480, 160, "PC");
         Console.SetOut(output);
     }
 
@@ -160,6 +163,7 @@ public class GameTests : HostTest
 
         Run("press UnlockManager Select2", "press UnlockManager UnlockItem");
         Assert.Null(Find("Craft3").transform.FindChild("Lock"));
+        Assert.NotNull(Find("Craft3").transform.FindChild("Icon"));
         Assert.Equal("My Points: 200", Text("MyPointsText"));
         Assert.False(Find("UnlockButton").activeSelf);
 
