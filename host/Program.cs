@@ -66,27 +66,25 @@ public static class Levels
         var shade = Obj("BlackShade");
         Add<Renderer>(shade, ("sharedMaterial", new Material()));
 
-        var tunnels = new List<(string, object)>();
+        var spawnFields = new List<(string, object)>();
         foreach (var (theme, count) in new[] { (1, 4), (2, 3), (3, 7) })
             for (int i = 0; i < count; i++)
             {
                 var tunnel = Obj($"t{theme}t{i}");
                 Add<Tunnel>(tunnel, obstacles.ToArray());
                 if (tunnel.name == "t2t2") tunnel.tag = "T2TH2";
-                tunnels.Add((tunnel.name, Prefab(tunnel)));
+                spawnFields.Add((tunnel.name, Prefab(tunnel)));
             }
-        tunnels.AddRange(new (string, object)[]
+        spawnFields.AddRange(new (string, object)[]
         {
-            ("prevTunnel", tunnels[0].Item2), ("gamePlayMenu", menu), ("MenuBackgroundLayerBright", Obj("MenuBackground")),
+            ("prevTunnel", spawnFields[0].Item2), ("gamePlayMenu", menu), ("MenuBackgroundLayerBright", Obj("MenuBackground")),
             ("leftRightText", Text("ControlSideText")), ("currScoreTextGamePlay", Text("ScoreText")),
             ("GameOverHighestScore", Text("BestScoreText")), ("currScoreTextGameOver", Text("GameOverScoreText")),
             ("flashingShip", new Material()), ("blackShadePrefabRef", Prefab(shade)), ("power2", Prefab(Obj("PowerUp"))),
-            ("musicOnButton", Obj("MusicButton")), ("sfxOnButton", Obj("SoundButton")), ("MenuMusic", Obj("MenuMusic").AddComponent<AudioSource>()),
+            ("musicOnButton", Obj("MusicButton").AddComponent<UIStateToggleBtn>().gameObject),
+            ("sfxOnButton", Obj("SoundButton").AddComponent<UIStateToggleBtn>().gameObject), ("MenuMusic", Obj("MenuMusic").AddComponent<AudioSource>()),
         });
-        var gamePlay = Obj("GamePlay");
-        Add<SpawnManager>(gamePlay, tunnels.ToArray());
-        GameObject.Find("MusicButton").AddComponent<UIStateToggleBtn>();
-        GameObject.Find("SoundButton").AddComponent<UIStateToggleBtn>();
+        Add<SpawnManager>(Obj("GamePlay"), spawnFields.ToArray());
 
         var player = Obj("Player");
         var ships = Enumerable.Range(0, 8).Select(i => Obj("Model" + i, player)).ToArray();
@@ -282,6 +280,16 @@ public static class Program
         Setup();
         Commands.Run("load " + (args.Length > 0 ? args[0] : "Splash"));
         string line;
-        while (!Engine.quit && (line = Console.ReadLine()) != null) Commands.Run(line);
+        while (!Engine.quit && (line = Console.ReadLine()) != null)
+        {
+            try
+            {
+                Commands.Run(line);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("cannot run '" + line + "': " + e.Message);
+            }
+        }
     }
 }

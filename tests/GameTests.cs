@@ -100,6 +100,9 @@ public class GameTests : HostTest
         Run("frames 1");
         Assert.Equal(new[] { 130f, 195f, 260f }, Tunnels.Select(t => t.transform.position.z));
         Assert.All(Tunnels, t => Assert.Single(t.transform.Cast<Transform>(), c => c.name.Contains("ob")));
+        var shades = Tunnels.Select(t => t.transform.FindChild("BlackShade(Clone)").GetComponent<Renderer>().material.color.a).ToArray();
+        Assert.True(shades[0] < 1);
+        Assert.Equal(1, shades[2]);
         Assert.InRange(SpawnManager.currScoreInt - int.Parse(Text("ScoreText")), 0, 1);
         Assert.Equal(0, Spawner.currTheme);
         FlyPast(20);
