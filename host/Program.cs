@@ -207,10 +207,9 @@ public static class Commands
                 Engine.Frame();
                 break;
             case "screen":
-                Screen.width = int.Parse(Word(1));
-                Screen.height = int.Parse(Word(2));
-                Screen.dpi = float.Parse(words[3].Split(' ')[0]);
-                SystemInfo.deviceModel = words[3].Contains(' ') ? words[3].Substring(words[3].IndexOf(' ') + 1) : "PC";
+                var screen = line.Trim().Split(' ', 5, StringSplitOptions.RemoveEmptyEntries);
+                (Screen.width, Screen.height, Screen.dpi) = (int.Parse(screen[1]), int.Parse(screen[2]), float.Parse(screen[3]));
+                SystemInfo.deviceModel = screen.Length > 4 ? screen[4] : "PC";
                 break;
             case "quit":
                 Engine.quit = true;

@@ -1,6 +1,7 @@
 // Stand-in for the game engine's scripting API (UnityEngine): no renderer, physics or sound output,
 // only the members that the game's scripts and the host call. Engine is the loop that the host runs.
 using System;
+using System.Buffers.Binary;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -338,10 +339,8 @@ namespace UnityEngine
         public string text => Encoding.UTF8.GetString(download.Result);
 
         public Texture2D texture => download.IsCompletedSuccessfully && download.Result.Length >= 24
-            ? new Texture2D(BigEndian(download.Result, 16), BigEndian(download.Result, 20))
+            ? new Texture2D(BinaryPrimitives.ReadInt32BigEndian(download.Result.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(download.Result.AsSpan(20)))
             : new Texture2D(8, 8);
-
-        static int BigEndian(byte[] bytes, int at) => bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
     }
 
     public class Texture : Object
