@@ -39,6 +39,7 @@ public class PaintAndPartsTests : HostTest
     [InlineData(480, 160, "PC", false, 86)]
     [InlineData(800, 160, "PC", false, 87)]
     [InlineData(480, 160, "iPad4,1", true, -88)]
+    [InlineData(800, 0, "PC", false, 86)]
     public void DeviceSizePlacesTheTutorialHand(int height, int dpi, string model, bool left, float handX)
     {
         if (left) ES2.Save(true, "controllerLeft");
