@@ -386,7 +386,7 @@ public class SpawnManager : MonoBehaviour
     public virtual void Update()
     {
 
-        if((bool) gamePlayMenu.CurrentPanel)
+        if(gamePlayMenu.CurrentPanel)
         {
             if(prevMenuName != gamePlayMenu.CurrentPanel.name)
             {
@@ -418,7 +418,7 @@ public class SpawnManager : MonoBehaviour
 
         }
 
-        if ((bool) player)
+        if (player)
         {            
             ((SpriteText) currScoreTextGamePlay.GetComponent("SpriteText")).Text = (currScoreInt).ToString();
             // After 21 spawns the theme advances, wrapping from 2 back to 0.
@@ -447,7 +447,7 @@ public class SpawnManager : MonoBehaviour
 
                 tempTunnel =
                 (GameObject)
-                UnityEngine.Object.Instantiate((UnityEngine.Object) tunnel, tunnel.transform.position,
+                UnityEngine.Object.Instantiate(tunnel, tunnel.transform.position,
                     tunnel.transform.rotation);
                 
                 
@@ -650,7 +650,7 @@ public class SpawnManager : MonoBehaviour
             GameObject tempTunnel = null;
             tempTunnel =
                 (GameObject)
-                UnityEngine.Object.Instantiate((UnityEngine.Object) tunnel, tunnel.transform.position,
+                UnityEngine.Object.Instantiate(tunnel, tunnel.transform.position,
                     tunnel.transform.rotation);
             
             

@@ -74,7 +74,7 @@ public class Tunnel : MonoBehaviour
 
         currTheme = ((PlayerScript) player.GetComponent("PlayerScript")).currTheme;
 
-        if ((bool) (((SpawnManager) gamePlay.GetComponent("SpawnManager")).currGameMode == 1))
+        if (((SpawnManager) gamePlay.GetComponent("SpawnManager")).currGameMode == 1)
         {
 
             // The tunnel at z 0 is the starting one and gets no mines.
@@ -92,7 +92,7 @@ public class Tunnel : MonoBehaviour
                     GameObject obs = GetMine();
                     obsticle =
                         (GameObject)
-                        UnityEngine.Object.Instantiate((UnityEngine.Object) obs, obs.transform.position,
+                        UnityEngine.Object.Instantiate(obs, obs.transform.position,
                             obs.transform.rotation);
                     
                     
@@ -160,7 +160,7 @@ public class Tunnel : MonoBehaviour
             // The shade sits 32 units into the tunnel and fades as the player nears it.
             blackShadeObject =
                 (GameObject)
-                UnityEngine.Object.Instantiate((UnityEngine.Object)
+                UnityEngine.Object.Instantiate(
                     ((SpawnManager) gamePlay.GetComponent("SpawnManager")).blackShadePrefabRef,
                     new Vector3(transform.position.x, transform.position.y, transform.position.z + 32),
                     transform.rotation);
@@ -173,7 +173,7 @@ public class Tunnel : MonoBehaviour
     
             tempObsticle =
                 (GameObject)
-                UnityEngine.Object.Instantiate((UnityEngine.Object) obsticle, obsticle.transform.position,
+                UnityEngine.Object.Instantiate(obsticle, obsticle.transform.position,
                     obsticle.transform.rotation);
             
             
@@ -217,7 +217,7 @@ public class Tunnel : MonoBehaviour
             
             // Two times in three the obstacle is turned 90 degrees about z, and its children are
             // marked rotated first.
-            if (((int) UnityEngine.Random.Range(0, 3)) != 0)
+            if (UnityEngine.Random.Range(0, 3) != 0)
             {
                 
                 foreach (Transform child in tempObsticle.transform)
@@ -241,11 +241,11 @@ public class Tunnel : MonoBehaviour
 
     public virtual void Update()
     {
-        if ((bool) player)
+        if (player)
         {
             // Once a tunnel is 35 units behind the player it asks for a new one and destroys
             // itself.
-            if ((bool) (transform.position.z < player.transform.position.z - 35))
+            if (transform.position.z < player.transform.position.z - 35)
             {
                 ((PlayerScript) player.GetComponent("PlayerScript")).spawn = true;
                 UnityEngine.Object.Destroy(gameObject);

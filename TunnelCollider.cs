@@ -16,7 +16,7 @@ public class TunnelCollider : MonoBehaviour
     /// </summary>
     public virtual void Update()
     {
-        if ((bool) target)
+        if (target)
         {
             float position = target.position.z;
             Vector3 vector = transform.position;
