@@ -242,7 +242,7 @@ public class SpawnManager : MonoBehaviour
 
         if(ES2.Exists("controllerLeft"))
         {
-            controllerLeft = ES2.Load<bool>(("controllerLeft"));
+            controllerLeft = ES2.Load<bool>("controllerLeft");
         }
         else
         {
@@ -279,7 +279,7 @@ public class SpawnManager : MonoBehaviour
         GameObject.Find("UnlockManager").SendMessage("SetGameOverPoints", currInt);
 
 
-        ((SpriteText) currScoreTextGameOver.GetComponent("SpriteText")).Text = (currScoreInt).ToString();
+        ((SpriteText) currScoreTextGameOver.GetComponent("SpriteText")).Text = currScoreInt.ToString();
 
         int prevHighestScore = 0;
         GameObject.Find("AddsManger").SendMessage("EnteringGameOverMenu");
@@ -289,7 +289,7 @@ public class SpawnManager : MonoBehaviour
         {
             if(ES2.Exists("mineHigh"))
             {
-                prevHighestScore = ES2.Load<int>(("mineHigh"));
+                prevHighestScore = ES2.Load<int>("mineHigh");
             }
             else
             {
@@ -304,14 +304,14 @@ public class SpawnManager : MonoBehaviour
             }
             
            
-            ((SpriteText) GameOverHighestScore.GetComponent("SpriteText")).Text = (prevHighestScore).ToString();
+            ((SpriteText) GameOverHighestScore.GetComponent("SpriteText")).Text = prevHighestScore.ToString();
 
         }
         else if(currGameMode == 0)
         {
             if(ES2.Exists("survivalHigh"))
             {
-                prevHighestScore = ES2.Load<int>(("survivalHigh"));
+                prevHighestScore = ES2.Load<int>("survivalHigh");
             }
             else
             {
@@ -326,13 +326,13 @@ public class SpawnManager : MonoBehaviour
             }
             
             
-            ((SpriteText) GameOverHighestScore.GetComponent("SpriteText")).Text = (prevHighestScore).ToString();
+            ((SpriteText) GameOverHighestScore.GetComponent("SpriteText")).Text = prevHighestScore.ToString();
         }
         else if(currGameMode == 2)
         {
             if(ES2.Exists("proHigh"))
             {
-                prevHighestScore = ES2.Load<int>(("proHigh"));
+                prevHighestScore = ES2.Load<int>("proHigh");
             }
             else
             {
@@ -347,7 +347,7 @@ public class SpawnManager : MonoBehaviour
             }
             
             
-            ((SpriteText) GameOverHighestScore.GetComponent("SpriteText")).Text = (prevHighestScore).ToString();
+            ((SpriteText) GameOverHighestScore.GetComponent("SpriteText")).Text = prevHighestScore.ToString();
         }
 	}
 
@@ -420,7 +420,7 @@ public class SpawnManager : MonoBehaviour
 
         if (player)
         {            
-            ((SpriteText) currScoreTextGamePlay.GetComponent("SpriteText")).Text = (currScoreInt).ToString();
+            ((SpriteText) currScoreTextGamePlay.GetComponent("SpriteText")).Text = currScoreInt.ToString();
             // After 21 spawns the theme advances, wrapping from 2 back to 0.
             if (passedTen == 21)
             {
@@ -477,8 +477,8 @@ public class SpawnManager : MonoBehaviour
 
                     int speeedNum = 3;
 
-                    int x = default(int);
-                    int y = default(int);
+                    int x = 0;
+                    int y = 0;
 
                     if (randomNum == 0)
                     {
@@ -750,37 +750,37 @@ public class SpawnManager : MonoBehaviour
         if (currTheme == 2)
         {
             rand = UnityEngine.Random.Range(0, 7);
-            if ((rand == 0))
+            if (rand == 0)
             {
                 t = t3t0;
             }
             
-            else if ((rand == 1))
+            else if (rand == 1)
             {
                 t = t3t1;
             }
             
-            else if ((rand == 2))
+            else if (rand == 2)
             {
                 t = t3t2;
             }
             
-            else if ((rand == 3))
+            else if (rand == 3)
             {
                 t = t3t3;
             }
             
-            else if ((rand == 4))
+            else if (rand == 4)
             {
                 t = t3t4;
             }
             
-            else if ((rand == 5))
+            else if (rand == 5)
             {
                 t = t3t5;
             }
             
-            else if ((rand == 6))
+            else if (rand == 6)
             {
                 t = t3t6;
             }

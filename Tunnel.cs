@@ -119,7 +119,7 @@ public class Tunnel : MonoBehaviour
                     
                     
                     // About one mine in five is placed right on the player's current x and y.
-                    if ((UnityEngine.Random.Range(0, 5) == 1))
+                    if (UnityEngine.Random.Range(0, 5) == 1)
                     {
                         
                         
@@ -260,8 +260,8 @@ public class Tunnel : MonoBehaviour
                 {
                     
                     
-                    float currAlpha = (blackShadeObject.GetComponent<Renderer>().material.color.a) -
-                                          (((((PlayerScript) player.GetComponent("PlayerScript")).speed / 1000) * Time.deltaTime));
+                    float currAlpha = blackShadeObject.GetComponent<Renderer>().material.color.a -
+                                          ((PlayerScript) player.GetComponent("PlayerScript")).speed / 1000 * Time.deltaTime;
                     
                     Color currColor = blackShadeObject.GetComponent<Renderer>().material.color;
 					currColor.a = currAlpha;

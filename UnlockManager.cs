@@ -217,7 +217,7 @@ public class UnlockManager : MonoBehaviour {
             //save the coins
             ES2.Save(currentCoins, "currentCoins");
             //save that this item is unlocked
-            ES2.Save(true, "Item" + (currentlySelectedIndex).ToString());
+            ES2.Save(true, "Item" + currentlySelectedIndex.ToString());
 
             //update gui coins
             totalPointsTextUnlockMenu.GetComponent<SpriteText>().Text = "My Points: " + currentCoins.ToString();

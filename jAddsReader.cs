@@ -255,7 +255,7 @@ public void SetShowAdds(bool purchased)
             wwwList = new WWW[numberOfFrames];
 
             for (int i = 0;i < numberOfFrames;i++){
-                urls[i] = myParms[1] + (i) + ".png";
+                urls[i] = myParms[1] + i + ".png";
                 wwwList[i] = new WWW(urls[i]); 
             
 
