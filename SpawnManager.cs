@@ -443,21 +443,16 @@ public class SpawnManager : MonoBehaviour
 
 
                 GameObject tunnel = GetTunnel();
-                GameObject tempTunnel = null;
-
-                tempTunnel =
+                GameObject tempTunnel =
                 (GameObject)
                 UnityEngine.Object.Instantiate(tunnel, tunnel.transform.position,
                     tunnel.transform.rotation);
                 
                 
-                float position = lastTunnelPosition;
-                
-                
                 Vector3 vector = tempTunnel.transform.position;
                 
                 
-				vector.z = position;
+				vector.z = lastTunnelPosition;
                 tempTunnel.transform.position = vector;
                 // Each tunnel is 65 units long; the next one starts there.
                 lastTunnelPosition += 65f;
@@ -647,20 +642,16 @@ public class SpawnManager : MonoBehaviour
         while (i < 3)
         {
             GameObject tunnel = GetTunnel();
-            GameObject tempTunnel = null;
-            tempTunnel =
+            GameObject tempTunnel =
                 (GameObject)
                 UnityEngine.Object.Instantiate(tunnel, tunnel.transform.position,
                     tunnel.transform.rotation);
             
             
-            float position = lastTunnelPosition;
-            
-            
             Vector3 vector = tempTunnel.transform.position;
             
             
-			vector.z = position;
+			vector.z = lastTunnelPosition;
             tempTunnel.transform.position = vector;
             lastTunnelPosition += 65f;
 

@@ -87,10 +87,8 @@ public class Tunnel : MonoBehaviour
                 
                 for (int i = 0; i < 7; i++)
                 {
-                    GameObject obsticle = null;
-
                     GameObject obs = GetMine();
-                    obsticle =
+                    GameObject obsticle =
                         (GameObject)
                         UnityEngine.Object.Instantiate(obs, obs.transform.position,
                             obs.transform.rotation);
@@ -168,10 +166,7 @@ public class Tunnel : MonoBehaviour
 
 
             GameObject obsticle = GetObsticle();
-            GameObject tempObsticle = null;
-
-    
-            tempObsticle =
+            GameObject tempObsticle =
                 (GameObject)
                 UnityEngine.Object.Instantiate(obsticle, obsticle.transform.position,
                     obsticle.transform.rotation);

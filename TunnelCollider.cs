@@ -18,10 +18,9 @@ public class TunnelCollider : MonoBehaviour
     {
         if (target)
         {
-            float position = target.position.z;
             Vector3 vector = transform.position;
 
-			vector.z = position;
+			vector.z = target.position.z;
             transform.position = vector;
         }
 	}

@@ -26,10 +26,9 @@ public class TutorialAnm : MonoBehaviour
 
 
        int tempHeight = 85;
-        int tempY = -50;
         Vector3 localPosition = transform.position;
         
-        localPosition.y = tempY;
+        localPosition.y = -50;
         transform.position = localPosition;
         tempHeight += ScreenHeightAdjustment.deviceSize;
 
@@ -42,10 +41,9 @@ public class TutorialAnm : MonoBehaviour
         }
         else
         {
-            int tempX1 = -tempHeight;
             Vector3 leftPosition = transform.position;
 
-			leftPosition.x = tempX1;
+			leftPosition.x = -tempHeight;
             transform.position = leftPosition;
         }
         
