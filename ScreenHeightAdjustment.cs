@@ -20,8 +20,8 @@ public class ScreenHeightAdjustment : MonoBehaviour
         deviceSize = 1;
         // Screen height in inches; 5 or more counts as a large device (2), an iPad model overrides
         // to 3, otherwise 1. A dpi of 0 means the size is unknown, so it stays 1.
-        float num = (float) Screen.height / Screen.dpi;
-        if (Screen.dpi > 0f && num >= 5.0f)
+        float heightInInches = (float) Screen.height / Screen.dpi;
+        if (Screen.dpi > 0f && heightInInches >= 5.0f)
         {
             deviceSize = 2;
 	    }

@@ -65,7 +65,7 @@ public class SpawnManager : MonoBehaviour
     /// <summary>
     /// Counts spawned tunnels; after 21 the theme advances and this resets.
     /// </summary>
-    private int passedTen;
+    private int tunnelsInTheme;
 
     public UIPanelManager gamePlayMenu;
 
@@ -272,11 +272,11 @@ public class SpawnManager : MonoBehaviour
     {
 
         // Points are the score divided by 10, rounded: 1235 gives 124.
-        int currInt = (int) Mathf.Round((float) currScoreInt / 10);
+        int points = (int) Mathf.Round((float) currScoreInt / 10);
 
-        Debug.Log(currInt);
+        Debug.Log(points);
         
-        GameObject.Find("UnlockManager").SendMessage("SetGameOverPoints", currInt);
+        GameObject.Find("UnlockManager").SendMessage("SetGameOverPoints", points);
 
 
         ((SpriteText) currScoreTextGameOver.GetComponent("SpriteText")).Text = currScoreInt.ToString();
@@ -398,10 +398,10 @@ public class SpawnManager : MonoBehaviour
             if(gamePlayMenu.CurrentPanel.name == "Main Menu")
             {
                 currMenuMode = 0;
-                float temp = (flashingShip.color.a + flashSpeed * Time.deltaTime);
+                float alpha = flashingShip.color.a + flashSpeed * Time.deltaTime;
                 Color tempColor = flashingShip.color;
 
-				tempColor.a = temp;
+				tempColor.a = alpha;
                 flashingShip.color = tempColor;
 
                 if (flashingShip.color.a >= 1)
@@ -422,9 +422,9 @@ public class SpawnManager : MonoBehaviour
         {            
             ((SpriteText) currScoreTextGamePlay.GetComponent("SpriteText")).Text = currScoreInt.ToString();
             // After 21 spawns the theme advances, wrapping from 2 back to 0.
-            if (passedTen == 21)
+            if (tunnelsInTheme == 21)
             {
-                passedTen = 0;
+                tunnelsInTheme = 0;
                 currTheme += 1;
             }
 
@@ -439,7 +439,7 @@ public class SpawnManager : MonoBehaviour
             // one tunnel is added for each one removed.
             if (((PlayerScript) player.GetComponent("PlayerScript")).spawn)
             {
-                passedTen++;
+                tunnelsInTheme++;
 
 
                 GameObject tunnel = GetTunnel();
@@ -470,33 +470,33 @@ public class SpawnManager : MonoBehaviour
                     // centre.
                     int randomNum = UnityEngine.Random.Range(0, 7);
 
-                    int speeedNum = 3;
+                    int cornerOffset = 3;
 
                     int x = 0;
                     int y = 0;
 
                     if (randomNum == 0)
                     {
-                        x += speeedNum;
-                        y += speeedNum;
+                        x += cornerOffset;
+                        y += cornerOffset;
                     }
 
                     else if (randomNum == 1)
                     {
-                        x -= speeedNum;
-                        y -= speeedNum;
+                        x -= cornerOffset;
+                        y -= cornerOffset;
                     }
 
                     else if (randomNum == 2)
                     {
-                        x += speeedNum;
-                        y -= speeedNum;
+                        x += cornerOffset;
+                        y -= cornerOffset;
                     }
 
                     else if (randomNum == 3)
                     {
-                        x -= speeedNum;
-                        y += speeedNum;
+                        x -= cornerOffset;
+                        y += cornerOffset;
                     }
 
                     slowCounter = 10;

@@ -148,12 +148,12 @@ public class SubstanceGUI : MonoBehaviour {
 	}
 	
 	void manageIconColors(){
-		Color crafsColor = SpacecraftSubstance.GetProceduralColor("Parts_Color");
+		Color craftsColor = SpacecraftSubstance.GetProceduralColor("Parts_Color");
 		Color glassColor = SpacecraftSubstance.GetProceduralColor("Glass_Color");
 		for(int i=0; i<6; i++){
 			craftIcons[i].color = glassColor;	
 		}
-		craftIcons[_curModel-1].color = crafsColor;
+		craftIcons[_curModel-1].color = craftsColor;
 	}
 	
 	void RotateObjects(){

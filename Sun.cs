@@ -7,8 +7,8 @@ public class Sun : MonoBehaviour {
 	void Update()
 	{
 		float t = Time.time/ duration * 2.0f * Mathf.PI;		
-		float rot = Mathf.Cos(t)*0.5f-0.2f;
-		GetComponent<Light> ().intensity = rot;
+		float intensity = Mathf.Cos(t)*0.5f-0.2f;
+		GetComponent<Light> ().intensity = intensity;
 				
 	}
 }

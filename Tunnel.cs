@@ -83,7 +83,7 @@ public class Tunnel : MonoBehaviour
                 
                 
                 // Mines start 30 units before the centre and step by 10, giving z-30 to z+30.
-                float position = transform.position.z - 30;
+                float mineZ = transform.position.z - 30;
                 
                 for (int i = 0; i < 7; i++)
                 {
@@ -95,7 +95,7 @@ public class Tunnel : MonoBehaviour
                     
                     
                     Vector3 depthPosition = obsticle.transform.position;
-					depthPosition.z = position;
+					depthPosition.z = mineZ;
                     obsticle.transform.position = depthPosition;
                     
                     
@@ -103,9 +103,9 @@ public class Tunnel : MonoBehaviour
                     int randomX = UnityEngine.Random.Range(-6, +6);
                     
                     
-                    Vector3 vector = obsticle.transform.position;
-					vector.x = randomX;
-                    obsticle.transform.position = vector;
+                    Vector3 sidePosition = obsticle.transform.position;
+					sidePosition.x = randomX;
+                    obsticle.transform.position = sidePosition;
                     
                     
                     int randomY = UnityEngine.Random.Range(-6, +6);
@@ -132,7 +132,7 @@ public class Tunnel : MonoBehaviour
                     }
                     
                     
-                    position = position + 10;
+                    mineZ = mineZ + 10;
                     
                     
                     obsticle.transform.parent = transform;
@@ -274,27 +274,27 @@ public class Tunnel : MonoBehaviour
 
     public virtual GameObject GetMine()
     {
-        GameObject ob = null;
+        GameObject mine = null;
 
 
         randomnumber = UnityEngine.Random.Range(0, 3);
 
         if (randomnumber == 0)
         {
-            ob = mine0;
+            mine = mine0;
         }
 
         else if (randomnumber == 1)
         {
-            ob = mine1;
+            mine = mine1;
         }
 
         else if (randomnumber == 2)
         {
-            ob = mine2;
+            mine = mine2;
         }
 
-        return ob;
+        return mine;
     }
 
 
@@ -306,39 +306,39 @@ public class Tunnel : MonoBehaviour
     /// </summary>
     public virtual GameObject GetObsticle()
     {
-        GameObject gameObject = null;
+        GameObject obsticle = null;
         if (currTheme == 0)
         {
             randomnumber = UnityEngine.Random.Range(0, 6);
 
             if (randomnumber == 0)
             {
-                gameObject = t1ob0;
+                obsticle = t1ob0;
             }
 
             else if (randomnumber == 1)
             {
-                gameObject = t1ob1;
+                obsticle = t1ob1;
             }
 
             else if (randomnumber == 2)
             {
-                gameObject = t1ob2;
+                obsticle = t1ob2;
             }
 
             else if (randomnumber == 3)
             {
-                gameObject = t1ob3;
+                obsticle = t1ob3;
             }
 
             else if (randomnumber == 4)
             {
-                gameObject = t1ob4;
+                obsticle = t1ob4;
             }
 
             else if (randomnumber == 5)
             {
-                gameObject = t1ob5;
+                obsticle = t1ob5;
             }
 
         }
@@ -349,27 +349,27 @@ public class Tunnel : MonoBehaviour
 
             if (randomnumber == 0)
             {
-                gameObject = t2ob0;
+                obsticle = t2ob0;
             }
 
             else if (randomnumber == 1)
             {
-                gameObject = t2ob1;
+                obsticle = t2ob1;
             }
 
             else if (randomnumber == 2)
             {
-                gameObject = t2ob2;
+                obsticle = t2ob2;
             }
 
             else if (randomnumber == 3)
             {
-                gameObject = t2ob3;
+                obsticle = t2ob3;
             }
 
             else if (randomnumber == 4)
             {
-                gameObject = t2ob4;
+                obsticle = t2ob4;
             }
 
         }
@@ -379,7 +379,7 @@ public class Tunnel : MonoBehaviour
         
             if (transform.position.z == 0)
             {
-                gameObject = t3ob5;
+                obsticle = t3ob5;
             }
             else
             {
@@ -388,34 +388,34 @@ public class Tunnel : MonoBehaviour
 
                 if (randomnumber == 0)
                 {
-                    gameObject = t3ob0;
+                    obsticle = t3ob0;
                 }
 
                 else if (randomnumber == 1)
                 {
-                    gameObject = t3ob1;
+                    obsticle = t3ob1;
                 }
 
                 else if (randomnumber == 2)
                 {
-                    gameObject = t3ob2;
+                    obsticle = t3ob2;
                 }
 
                 else if (randomnumber == 3)
                 {
-                    gameObject = t3ob3;
+                    obsticle = t3ob3;
                 }
 
                 else if (randomnumber == 4)
                 {
-                    gameObject = t3ob4;
+                    obsticle = t3ob4;
                 }
 
             }
 
         }
 
-        return gameObject;
+        return obsticle;
     }
 
 

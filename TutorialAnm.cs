@@ -25,25 +25,25 @@ public class TutorialAnm : MonoBehaviour
         startAnimating = false;
 
 
-       int tempHeight = 85;
+       int handX = 85;
         Vector3 localPosition = transform.position;
         
         localPosition.y = -50;
         transform.position = localPosition;
-        tempHeight += ScreenHeightAdjustment.deviceSize;
+        handX += ScreenHeightAdjustment.deviceSize;
 
 
         if (SpawnManager.controllerLeft == false)
         {
             Vector3 rightPosition = transform.position;
-			rightPosition.x = tempHeight;
+			rightPosition.x = handX;
             transform.position = rightPosition;
         }
         else
         {
             Vector3 leftPosition = transform.position;
 
-			leftPosition.x = -tempHeight;
+			leftPosition.x = -handX;
             transform.position = leftPosition;
         }
         

@@ -20,7 +20,7 @@ public class jAddsReader : MonoBehaviour
     public string[] urls;
     public WWW[] wwwList;
     private int currentFrame;
-    private float frames;//counts target frames to hit and increment
+    private float frameTimer;//time on the current frame, up to totalTimeFrame
     private float totalTimeFrame;//set in the txt file
     private float  lastSeenAddTimer;
     private bool readyToPlay = false;
@@ -179,9 +179,9 @@ public void SetShowAdds(bool purchased)
                 if (jAddsMenu.activeSelf == true)
                 {
                     //video timer
-                    frames += Time.deltaTime;
+                    frameTimer += Time.deltaTime;
 
-                    if (frames >= totalTimeFrame)
+                    if (frameTimer >= totalTimeFrame)
                     {
                         currentFrame++;
 
@@ -189,7 +189,7 @@ public void SetShowAdds(bool purchased)
                         {
                             currentFrame = 0;
                         }
-                        frames = 0;
+                        frameTimer = 0;
                         MovieTextureObject.GetComponent<Renderer>().material.mainTexture = images[currentFrame];
                     }
                 }
